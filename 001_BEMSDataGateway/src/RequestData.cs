@@ -1,0 +1,10 @@
+namespace BEMSDataGateway
+{
+    class RequestData
+    {
+        public void ReadData()
+        {
+       
+        } 
+    }
+}
