@@ -105,7 +105,7 @@ namespace BEMSDataGateway
                         if (Table_Type == "Raw" && Table_Check[0] == "T")
                         {
                             // m으로 되어있는거 바꿔치기
-                            temp[2] = temp[2].Replace(Tmp01, AllDic[MatchingDic[Tmp01]][0].ToString());
+                            temp[2] = temp[2].Replace(Tmp01, AllDic[MatchingDic[Tmp01]][13].ToString());
                             Going++;
                         }
                         else if (Table_Type == "FiftMin" && Table_Check[1] == "T")
