@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.Data.SqlClient;
+using BEMSDataGateway;
 using System.Runtime.InteropServices;
 using System.IO;
 using Microsoft.Win32;

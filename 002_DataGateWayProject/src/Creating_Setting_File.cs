@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Data;
 using System.Data.SqlClient;
+using BEMSDataGateway;
 using System.IO;
 
 namespace DataGateWayProject
