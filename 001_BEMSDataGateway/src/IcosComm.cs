@@ -262,36 +262,42 @@ namespace BEMSDataGateway
             int nPackType = 0;
             int nPackSubType = 0;
 
-            // Ends when Connected turns false or a length read throws.
+            // Ends when Connected turns false, the server closes, or a length read throws.
             while (client.clientSocket.Connected)
             {
-                
+                //  메시지 읽기
+                try
+                {
+                    // A read of 0 bytes means the server closed the connection; closing
+                    // the socket turns Connected false so that ManagerConnection reconnects.
+                    if (client.readStream.Read(szLenBuffer, 0, 4) == 0)
+                    {
+                        client.clientSocket.Close();
+                        break;
+                    }
+                }
+                catch (Exception e)
+                {
+                    if (Form1.Enable_EnglishMode)
+                    {
+                        LFC.Log("[IcosComm.cs] client.readStream.Read fail : " + e + ", " + Environment.NewLine);
+                    } else {
+                        LFC.Log("[IcosComm.cs] client.readStream.Read 실패 : " + e + ", " + Environment.NewLine);
+                    }
+
+                    
+                    // The ClientData stays in Clients, so ManagerConnection finds the dead
+                    // socket and reconnects it.
+                    break;
+                }
+
                 // Parsing, cache updates and the callback run under the lock, so they do not
-                // interleave with Connect, Disconnect or a reconnect.
+                // interleave with Connect, Disconnect or a reconnect. The wait for the next
+                // frame stays outside it, or an idle connection would hold the lock.
                 lock (iCosCommObj)
                 {
                     try
                     {
-                        //  메시지 읽기
-                        try
-                        {
-                            client.readStream.Read(szLenBuffer, 0, 4);
-                        }
-                        catch (Exception e)
-                        {
-                            if (Form1.Enable_EnglishMode)
-                            {
-                                LFC.Log("[IcosComm.cs] client.readStream.Read fail : " + e + ", " + Environment.NewLine);
-                            } else {
-                                LFC.Log("[IcosComm.cs] client.readStream.Read 실패 : " + e + ", " + Environment.NewLine);
-                            }
-
-                            
-                            // The ClientData stays in Clients, so ManagerConnection finds the dead
-                            // socket and reconnects it.
-                            break;
-                        }
-
                         nDataLength = BitConverter.ToInt32(szLenBuffer, 0);
                         // Lengths outside 1..8191 read no body, and the next pass reads the next
                         // four bytes as a length. For lengths 1 to 3 the count nDataLength - 4 is
