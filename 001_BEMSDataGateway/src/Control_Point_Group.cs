@@ -147,7 +147,7 @@ namespace BEMSDataGateway
         }
         /// <summary>
         /// Sends pending point commands mapped in ControlFile.csv. Nothing happens when the file is
-        /// absent from the startup folder.
+        /// absent from the working folder.
         /// </summary>
         public void Control_Point()
         {
@@ -156,14 +156,12 @@ namespace BEMSDataGateway
                 string strDB = "";
                 string strDB1 = "";
                 string GetDBInfo = MDD.ConnDBInfo();
-                string filepath = Application.StartupPath + "\\ControlFile.csv";
+                string filepath = Environment.CurrentDirectory + "\\ControlFile.csv";
                 FileInfo File = new FileInfo(filepath); //file exists check
 
                 if (File.Exists)
                 {
 
-                    // The existence check uses the startup path, but this opens the file relative
-                    // to the current directory; the two may differ.
                     StreamReader ExistCSV = new StreamReader("ControlFile.csv", Encoding.GetEncoding("euc-kr"));
 
                     Ri.ReadData();
