@@ -14,8 +14,9 @@ namespace BEMSDataGateway.Tests
     /// </summary>
     public sealed class Workspace : IDisposable
     {
-        private readonly string previous = Environment.CurrentDirectory;
-        public readonly string Dir = Path.Combine(Path.GetTempPath(), "bems-" + Guid.NewGuid().ToString("N"));
+        // Receive threads may still log after a test; they log into this parent folder.
+        private static readonly string Parent = Path.Combine(Path.GetTempPath(), "bems-tests");
+        public readonly string Dir = Path.Combine(Parent, Guid.NewGuid().ToString("N"));
 
         public Workspace(bool database = true)
         {
@@ -96,7 +97,7 @@ namespace BEMSDataGateway.Tests
 
         public void Dispose()
         {
-            Environment.CurrentDirectory = previous;
+            Environment.CurrentDirectory = Parent;
             Environment.SetEnvironmentVariable("TZ", null);
             TimeZoneInfo.ClearCachedData();
             try { Directory.Delete(Dir, true); } catch (IOException) { }
