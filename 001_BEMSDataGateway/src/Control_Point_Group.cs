@@ -48,6 +48,7 @@ namespace BEMSDataGateway
         /// </summary>
         public void Control_Group()
         {
+            StreamReader GroupCSV = null;
             try
             {
                 string strDB = "";
@@ -63,7 +64,7 @@ namespace BEMSDataGateway
                         // The right outer join keeps history rows whose group is missing; their
                         // GroupName is null, becomes an empty string and matches only a CSV line
                         // with an empty second field.
-                        strDB = "SELECT G.GroupName, G.GroupId, H.ExtendID, H.ScheduleDateTime, H.ControlValue, H.WriteServiceName, H.ActionDateTime FROM BemsControlGroup G RIGHT OUTER JOIN BemsControlGroupHistory H ON G.GroupId = H.GroupId WHERE WriteServiceName IS NULL";
+                        strDB = "SELECT G.GroupName, H.GroupId, H.ExtendID, H.ScheduleDateTime, H.ControlValue, H.WriteServiceName, H.ActionDateTime FROM BemsControlGroup G RIGHT OUTER JOIN BemsControlGroupHistory H ON G.GroupId = H.GroupId WHERE WriteServiceName IS NULL";
                     SqlCommand cmd = new SqlCommand(strDB, DBConn);
                     SqlDataAdapter DA = new SqlDataAdapter(cmd);
                     // Fill runs the query; the ExecuteNonQuery below runs the same SELECT a second
@@ -78,7 +79,7 @@ namespace BEMSDataGateway
                     foreach (DataRow dr in dataTable.Rows)
                     {
 
-                        StreamReader GroupCSV = new StreamReader("GroupMatching.csv", Encoding.GetEncoding("euc-kr"));
+                        GroupCSV = new StreamReader("GroupMatching.csv", Encoding.GetEncoding("euc-kr"));
                         while (!GroupCSV.EndOfStream)
                         {
                             String Group = GroupCSV.ReadLine();
@@ -107,9 +108,8 @@ namespace BEMSDataGateway
                         SqlCommand cmd2 = new SqlCommand(strDB1, DBConn);
                         cmd2.Parameters.AddWithValue("@ActionDateTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                         cmd2.Parameters.AddWithValue("@GroupId", Convert.ToString(dr["GroupId"]));
-                        // The key is rebuilt as text with milliseconds forced to .000, so a stored
-                        // time with nonzero milliseconds never matches and the row stays pending.
-                        cmd2.Parameters.AddWithValue("@ScheduleDateTime", Convert.ToDateTime(dr["ScheduleDateTime"]).ToString("yyyy-MM-dd HH:mm:ss.000"));
+                        // Milliseconds are kept (.fff) so the key matches the stored time exactly.
+                        cmd2.Parameters.AddWithValue("@ScheduleDateTime", Convert.ToDateTime(dr["ScheduleDateTime"]).ToString("yyyy-MM-dd HH:mm:ss.fff"));
                         cmd2.ExecuteNonQuery();
                         cmd2.Dispose();
                         DBConn.Close();
@@ -119,9 +119,6 @@ namespace BEMSDataGateway
                     DA.Dispose();
                     DBConn.Dispose();
                 }
-                // Cleared so rows from this pass are not sent again on the next call, since the
-                // table is a field.
-                dataTable.Clear();
                 
                 if(Form1.Enable_EnglishMode == true)
                 {
@@ -144,6 +141,13 @@ namespace BEMSDataGateway
                 }
                 
             }
+            finally
+            {
+                // Cleared even when the pass failed, so rows from this pass are not sent again on
+                // the next call, since the table is a field.
+                dataTable.Clear();
+                if (GroupCSV != null) GroupCSV.Dispose();
+            }
         }
         /// <summary>
         /// Sends pending point commands mapped in ControlFile.csv. Nothing happens when the file is
@@ -151,6 +155,7 @@ namespace BEMSDataGateway
         /// </summary>
         public void Control_Point()
         {
+            StreamReader ExistCSV = null;
             try
             {
                 string strDB = "";
@@ -162,7 +167,7 @@ namespace BEMSDataGateway
                 if (File.Exists)
                 {
 
-                    StreamReader ExistCSV = new StreamReader("ControlFile.csv", Encoding.GetEncoding("euc-kr"));
+                    ExistCSV = new StreamReader("ControlFile.csv", Encoding.GetEncoding("euc-kr"));
 
                     Ri.ReadData();
                     szICOS_ID = Ri.ICOS_ID;
@@ -246,7 +251,6 @@ namespace BEMSDataGateway
                         DA.Dispose();
                         DBConn.Dispose();
                     }
-                    dataTable2.Clear();
                     ExistCSV.Close();
                     ExistCSV.Dispose();
 
@@ -271,6 +275,14 @@ namespace BEMSDataGateway
                     LFC.Log("[Control_Point_Group.cs] Control_Point 오류" + ex);
                 }
                 
+            }
+            finally
+            {
+                // Cleared even when the pass failed, or the next call would send these rows again
+                // and its first key would start with this one.
+                dataTable2.Clear();
+                sb.Clear();
+                if (ExistCSV != null) ExistCSV.Dispose();
             }
         }
     }

@@ -25,8 +25,8 @@ namespace DataGateWayProject
         LogFileCreate LFC = new LogFileCreate();
         StringBuilder sb = new StringBuilder();
         /// <summary>
-        /// Filled by Fill without clearing, so calling Control_Group twice on one instance adds the
-        /// earlier rows again.
+        /// Cleared before each Fill, so a second call on one instance does not add the earlier rows
+        /// again.
         /// </summary>
         DataTable dataTable = new DataTable();
         DataTable dataTable2 = new DataTable();
@@ -54,13 +54,14 @@ namespace DataGateWayProject
                 // The right outer join keeps history rows whose GroupId has no group, leaving
                 // GroupName null; Convert.ToString gives an empty string, which matches only a CSV
                 // line whose second field is blank.
-                sqlInsertGroup = "SELECT G.GroupName, G.GroupId, H.ExtendID, H.ScheduleDateTime, H.ControlValue, H.WriteServiceName, H.ActionDateTime " +
+                sqlInsertGroup = "SELECT G.GroupName, H.GroupId, H.ExtendID, H.ScheduleDateTime, H.ControlValue, H.WriteServiceName, H.ActionDateTime " +
                                  "FROM BemsControlGroup G " +
                                  "RIGHT OUTER JOIN BemsControlGroupHistory H ON G.GroupId = H.GroupId " +
                                  "WHERE WriteServiceName IS NULL";
 
                 SqlCommand command = new SqlCommand(sqlInsertGroup, conn);
                 SqlDataAdapter dataAdapter = new SqlDataAdapter(command);
+                dataTable.Clear();
                 dataAdapter.Fill(dataTable);
                 // Runs the SELECT a second time; the rows used below come from Fill alone.
                 command.ExecuteNonQuery();
@@ -70,22 +71,24 @@ namespace DataGateWayProject
                 {
                     // The mapping file is opened again for every pending row, and one group name
                     // may match several lines, sending the same value to each of their tags.
-                    StreamReader reader = new StreamReader("GroupMatching.csv", Encoding.GetEncoding("euc-kr"));
-                    while (!reader.EndOfStream)
+                    using (StreamReader reader = new StreamReader("GroupMatching.csv", Encoding.GetEncoding("euc-kr")))
                     {
-                        string line = reader.ReadLine();
-                        if (line.Length <= 0) continue;
-                        temp = line.Split(',');
-                        temp[0] = temp[0].Trim(); //Site
-                        temp[1] = temp[1].Trim(); //BemsData
-                        temp[2] = temp[2].Trim(); //Icos Tag Name
-                        if (temp[1] == Convert.ToString(read["GroupName"]))
+                        while (!reader.EndOfStream)
                         {
-                            SetTagValue(temp[2], (float)(Convert.ToDouble(read["ControlValue"])));
-                            LFC.Log(temp[1] + (float)(Convert.ToDouble(read["ControlValue"])) + "값을 iCos로 송신하였습니다" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                            string line = reader.ReadLine();
+                            if (line.Length <= 0) continue;
+                            temp = line.Split(',');
+                            temp[0] = temp[0].Trim(); //Site
+                            temp[1] = temp[1].Trim(); //BemsData
+                            temp[2] = temp[2].Trim(); //Icos Tag Name
+                            if (temp[1] == Convert.ToString(read["GroupName"]))
+                            {
+                                SetTagValue(temp[2], (float)(Convert.ToDouble(read["ControlValue"])));
+                                LFC.Log(temp[1] + (float)(Convert.ToDouble(read["ControlValue"])) + "값을 iCos로 송신하였습니다" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                            }
                         }
+                        reader.Close();
                     }
-                    reader.Close();
 
                     // The row is marked done even when no CSV line matched and nothing was sent.
                     conn.Open();
@@ -93,9 +96,8 @@ namespace DataGateWayProject
                     SqlCommand command2 = new SqlCommand(sqlUpdateGroup, conn);
                     command2.Parameters.AddWithValue("@ActionDateTime", System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                     command2.Parameters.AddWithValue("@GroupId", read["GroupId"]);
-                    // Milliseconds are written as the literal ".000", so a ScheduleDateTime with a
-                    // nonzero fraction will not equal the parameter and the row stays pending.
-                    command2.Parameters.AddWithValue("@ScheduleDateTime", Convert.ToDateTime(read["ScheduleDateTime"]).ToString("yyyy-MM-dd HH:mm:ss.000"));
+                    // Milliseconds are kept (.fff) so the parameter equals the stored time.
+                    command2.Parameters.AddWithValue("@ScheduleDateTime", Convert.ToDateTime(read["ScheduleDateTime"]).ToString("yyyy-MM-dd HH:mm:ss.fff"));
                     command2.ExecuteNonQuery();
                     conn.Close();
                 }
@@ -112,21 +114,23 @@ namespace DataGateWayProject
             string sqlInsert = "";
             string sqlUpdate = "";
             string connectionString = MDD.ConnDBInfo();
-            // Opened once and rewound for each row; it must be closed at the end because it is not
-            // inside a using block.
-            StreamReader reader = new StreamReader("SettingFile.csv", Encoding.GetEncoding("euc-kr"));
+            // Opened once and rewound for each row; the using block closes it even when a row
+            // throws.
+            using (StreamReader reader = new StreamReader("SettingFile.csv", Encoding.GetEncoding("euc-kr")))
             using (SqlConnection conn = new SqlConnection(connectionString))
             {
                 conn.Open();
                 sqlInsert = "SELECT SiteId, FacilityTypeId, FacilityCode, PropertyId, CreateDateTime, ControlValue FROM BemsControlPointHistory WHERE WriteServiceName IS NULL";
                 SqlCommand command = new SqlCommand(sqlInsert, conn);
                 SqlDataAdapter dataAdapter = new SqlDataAdapter(command);
+                // Cleared before each Fill, with the key builder, so rows and key text left by an
+                // earlier call are not used again.
+                dataTable2.Clear();
+                sb.Clear();
                 dataAdapter.Fill(dataTable2);
                 command.ExecuteNonQuery();
                 conn.Close();
 
-                // dataTable2 is also never cleared, so repeated calls on one instance reprocess
-                // earlier rows.
                 foreach (DataRow read in dataTable2.Rows)
                 {
                     sb.Append(read["SiteId"]);
@@ -174,7 +178,6 @@ namespace DataGateWayProject
                 }
                 dataAdapter.Dispose();
             }
-            reader.Close();
         }
         //BemsControlPointHistory Control End Method
         #endregion
