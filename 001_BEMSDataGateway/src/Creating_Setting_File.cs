@@ -19,8 +19,8 @@ namespace BEMSDataGateway
         LogFileCreate LFC = new LogFileCreate();
 
         /// <summary>
-        /// Writes SettingFile.csv. If the query fails, ds has no tables and Tables[0] throws; the
-        /// second catch logs that.
+        /// Writes SettingFile.csv. If the query fails, ds has no tables and Tables[0] throws before
+        /// the file is opened, so the last export stays; the second catch logs that.
         /// </summary>
         public void Create_Setting_Point_File()
         {
@@ -70,16 +70,17 @@ namespace BEMSDataGateway
                 try
                 {
 
-                    // FileMode.Create truncates any existing file, so a failed run can leave it
-                    // empty.
-                    StreamWriter stream = new StreamWriter(new FileStream("SettingFile.csv", FileMode.Create), Encoding.UTF8);
+                    // FileMode.Create truncates any existing file, so the table is taken first.
+                    DataTable table = ds.Tables[0];
+                    using (StreamWriter stream = new StreamWriter(new FileStream("SettingFile.csv", FileMode.Create), Encoding.UTF8))
+                    {
+                        WriteToStream(stream, table, false, false);
+                        ds.Clear();
+                        ds.Dispose();
 
-                    WriteToStream(stream, ds.Tables[0], false, false);
-                    ds.Clear();
-                    ds.Dispose();
-
-                    stream.Close();
-                    stream.Dispose();
+                        stream.Close();
+                        stream.Dispose();
+                    }
                 }
                 catch (System.Exception ex)
                 {
@@ -225,7 +226,8 @@ namespace BEMSDataGateway
 
         /// <summary>
         /// Writes TagSetFile.csv with one line per row: a zero-based index, then column 8. This has
-        /// no try around the write, so a failed query throws to the caller.
+        /// no try around the write, so a failed query throws to the caller, before the file is
+        /// opened.
         /// </summary>
         public void Create_Point_File()
         {
@@ -271,12 +273,14 @@ namespace BEMSDataGateway
                 }
 
 
-                StreamWriter stream = new StreamWriter(new FileStream("TagSetFile.csv", FileMode.Create), Encoding.UTF8);
+                DataTable table = ds.Tables[0];
+                using (StreamWriter stream = new StreamWriter(new FileStream("TagSetFile.csv", FileMode.Create), Encoding.UTF8))
+                {
+                    WriteToStream_TagSetFile(stream, table, false, false);
 
-                WriteToStream_TagSetFile(stream, ds.Tables[0], false, false);
-
-                stream.Close();
-                stream.Dispose();
+                    stream.Close();
+                    stream.Dispose();
+                }
 
                 ds.Dispose();
             }

@@ -43,20 +43,22 @@ namespace DataGateWayProject
                     try
                     {
                         connection.Open();
-                        // On failure the error is swallowed and ds has no tables, so ds.Tables[0]
-                        // below throws.
+                        // On failure the error is logged and ds has no tables, so ds.Tables[0]
+                        // below throws before the file is opened.
                         dataAdapter.Fill(ds);
                         connection.Close();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        LFC.Log("[Creating_Setting_File.cs] Create_Setting_Point_File Fail : " + ex);
                         connection.Close();
                     }
                 }
+                DataTable table = ds.Tables[0];
                 // Written as UTF-8 while Control_Point reads it as euc-kr; only ASCII content
                 // reads the same both ways.
-                writer = new StreamWriter(new FileStream("SettingFile.csv", FileMode.Create), Encoding.UTF8);
-                WriteToStream(writer, ds.Tables[0], false, false);
+                using (writer = new StreamWriter(new FileStream("SettingFile.csv", FileMode.Create), Encoding.UTF8))
+                    WriteToStream(writer, table, false, false);
             }
         }
 
@@ -193,13 +195,15 @@ namespace DataGateWayProject
                         dataAdapter.Fill(ds);
                         connection.Close();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        LFC.Log("[Creating_Setting_File.cs] Create_Point_File Fail : " + ex);
                         connection.Close();
                     }
                 }
-                writer = new StreamWriter(new FileStream("TagSetFile.csv", FileMode.Create), Encoding.UTF8);
-                WriteToStream_TagSetFile(writer, ds.Tables[0], false, false);
+                DataTable table = ds.Tables[0];
+                using (writer = new StreamWriter(new FileStream("TagSetFile.csv", FileMode.Create), Encoding.UTF8))
+                    WriteToStream_TagSetFile(writer, table, false, false);
             }
         }
 

@@ -31,18 +31,21 @@ namespace BEMSDataGateway.Tests
         }
 
         [Fact]
-        public void Without_a_database_the_setting_file_is_left_empty_and_the_tag_file_throws()
+        public void Without_a_database_the_last_export_stays_and_the_tag_file_throws()
         {
             using (var ws = new Workspace(database: false))
             {
+                File.WriteAllText("SettingFile.csv", "1.2.3.4,AHU_T,2,Tag1,Supply,1");
+                File.WriteAllText("TagSetFile.csv", "0,AHU_T");
                 var export = new Creating_Setting_File();
 
                 export.Create_Setting_Point_File();
 
-                Assert.Equal("", File.ReadAllText("SettingFile.csv"));
+                Assert.Equal("1.2.3.4,AHU_T,2,Tag1,Supply,1", File.ReadAllText("SettingFile.csv"));
                 Assert.Contains("Create_Setting_Point_File Fail", ws.Log());
                 Assert.Contains("WriteToStream Fail", ws.Log());
                 Assert.ThrowsAny<IndexOutOfRangeException>(() => export.Create_Point_File());
+                Assert.Equal("0,AHU_T", File.ReadAllText("TagSetFile.csv"));
             }
         }
     }
