@@ -95,6 +95,7 @@ namespace BEMSDataGateway
                     string AdRegEx_Method_01 = @"Tag\d{1,5}";
                     Regex regex = new Regex(AdRegEx_Method_01);
 
+                    // A token is replaced only where no digit follows, so Tag1 leaves Tag10 whole.
                     foreach (Match m in regex.Matches(temp[2]))
                     {
                         string Tmp01;
@@ -105,7 +106,7 @@ namespace BEMSDataGateway
                         if (Table_Type == "Raw" && Table_Check[0] == "T")
                         {
                             // m으로 되어있는거 바꿔치기
-                            temp[2] = temp[2].Replace(Tmp01, AllDic[MatchingDic[Tmp01]][13].ToString());
+                            temp[2] = Regex.Replace(temp[2], Tmp01 + @"(?!\d)", AllDic[MatchingDic[Tmp01]][13].ToString());
                             Going++;
                         }
                         else if (Table_Type == "FiftMin" && Table_Check[1] == "T")
@@ -115,19 +116,19 @@ namespace BEMSDataGateway
                             int Exptable = (parsing.Select_MinTime_Data(NowMin));
 
                             // m으로 되어있는거 바꿔치기
-                            temp[2] = temp[2].Replace(Tmp01, AllDic[MatchingDic[Tmp01]][Exptable].ToString());
+                            temp[2] = Regex.Replace(temp[2], Tmp01 + @"(?!\d)", AllDic[MatchingDic[Tmp01]][Exptable].ToString());
                             Going++;
                         }
                         else if (Table_Type == "Hour" && Table_Check[2] == "T" && NowMin == 0)
                         {
                             // Hourly rows are written only at minute 0, and they take slot 12 of
                             // the reading array. Daily rows take the same slot.
-                            temp[2] = temp[2].Replace(Tmp01, AllDic[MatchingDic[Tmp01]][12].ToString());
+                            temp[2] = Regex.Replace(temp[2], Tmp01 + @"(?!\d)", AllDic[MatchingDic[Tmp01]][12].ToString());
                             Going++;
                         }
                         else if (Table_Type == "Daily" && Table_Check[3] == "T")
                         {
-                            temp[2] = temp[2].Replace(Tmp01, AllDic[MatchingDic[Tmp01]][12].ToString());
+                            temp[2] = Regex.Replace(temp[2], Tmp01 + @"(?!\d)", AllDic[MatchingDic[Tmp01]][12].ToString());
                             Going++;
                         }
                     }
@@ -302,8 +303,9 @@ namespace BEMSDataGateway
                 conn.Open();
 
                 // Search Max - From BemsMonitoringPointHistory15min
-                string MinHour = Convert.ToDateTime(Hour).ToString("yyyy-MM-dd 00:00:00.000");
-                string MaxHour = Convert.ToDateTime(Hour).ToString("yyyy-MM-dd 23:59:59.000");
+                // The day searched is the day of the key, so at midnight it is the day just ended.
+                string MinHour = Convert.ToDateTime(Now).ToString("yyyy-MM-dd 00:00:00.000");
+                string MaxHour = Convert.ToDateTime(Now).ToString("yyyy-MM-dd 23:59:59.000");
 
                 Tmp2_sb.Append("select Max(CurrentValue) FROM ");
                 Tmp2_sb.Append("BemsMonitoringPointHistory15min");
@@ -406,10 +408,11 @@ namespace BEMSDataGateway
                 }
 
 
-                // If 문 : Chk 가 0 이거나 00시일 경우
-                if ((NowMin == 0 && Convert.ToDateTime(Hour).ToString("HH") == "00") || Chk == 0)
+                // If 문 : Chk 가 0 일 경우
+                // The row is made under the key that the updates below use.
+                if (Chk == 0)
                 {
-                    Hour = Convert.ToDateTime(Hour).ToString("yyyy-MM-dd 00:00:00.000");
+                    Hour = Now;
 
                     Tmp3_sb.Append("INSERT INTO ");
                     Tmp3_sb.Append("BemsMonitoringPointHistoryDaily");
