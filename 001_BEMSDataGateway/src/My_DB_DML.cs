@@ -94,8 +94,9 @@ namespace BEMSDataGateway
                     float[] value = item.Value;
 
                     // Each matching 15-minute row at the previous slot time is deleted for this
-                    // point, so an insert for that slot does not leave duplicate rows.
-                    if (value[7] != 7 || value[7] != 3)
+                    // point, so an insert for that slot does not leave duplicate rows. Type 3 rows
+                    // are stamped with their own slot and stay.
+                    if (value[7] != 7 && value[7] != 3)
                     {
                         #region
 
@@ -536,16 +537,17 @@ namespace BEMSDataGateway
                         }
                     }
 
-                    // Opened per item and closed at the end of each iteration. An early return
-                    // leaves the using block to dispose the connection.
+                    // Opened per item and closed at the end of each iteration; an item that is
+                    // skipped closes it before the next one.
                     sqlConn.Open();
 
                     switch (Convert.ToInt32(value[7]))
                     {
-                        // Type 0 returns from the whole method, not just this item. Items later in
-                        // the dictionary get no daily update on this call.
+                        // Type 0 skips this item only; items later in the dictionary still get
+                        // their daily update.
                         case 0:
-                            return;
+                            sqlConn.Close();
+                            continue;
 
                         case 1:     //평균값
                             Up_Avg_sb.Append("SELECT AVG(CurrentValue) FROM BemsMonitoringPointHistory15min ");
@@ -565,16 +567,17 @@ namespace BEMSDataGateway
                             avgcom.Dispose();
                             Up_Avg_sb.Clear();
 
-                            // A day with no 15-minute rows makes AVG return DBNull. The method
-                            // then returns, and the remaining dictionary items are not processed
-                            // on this call.
+                            // A day with no 15-minute rows makes AVG return DBNull. This item is
+                            // then skipped, and the remaining dictionary items are still
+                            // processed.
                             if (avg.GetType() != typeof(System.DBNull))
                             {
                                 OneDayAvg = (float)Convert.ToDouble(avg);
                             }
                             else
                             {
-                                return;
+                                sqlConn.Close();
+                                continue;
                             }
 
                             Tmp1_sb.Append("UPDATE ");
@@ -611,7 +614,8 @@ namespace BEMSDataGateway
                             }
                             else
                             {
-                                return;
+                                sqlConn.Close();
+                                continue;
                             }
 
                             Tmp2_sb.Append("UPDATE ");
@@ -673,7 +677,8 @@ namespace BEMSDataGateway
                             }
                             else
                             {
-                                return;
+                                sqlConn.Close();
+                                continue;
                             }
 
                             Tmp4_sb.Append("UPDATE ");
@@ -710,7 +715,8 @@ namespace BEMSDataGateway
                             }
                             else
                             {
-                                return;
+                                sqlConn.Close();
+                                continue;
                             }
 
                             Tmp5_sb.Append("UPDATE ");
@@ -748,10 +754,11 @@ namespace BEMSDataGateway
                     }
 
                     // Type 7 has no daily statistic, so nothing is sent for it. Type 3 skips the
-                    // WHERE tail because its UP_query is either empty or a complete INSERT.
+                    // WHERE tail because its UP_query is either empty or a complete INSERT, and
+                    // type 8 because its UP_query is empty.
                     if (value[7] != 7)
                     {
-                        if (value[7] != 3)
+                        if (value[7] != 3 && value[7] != 8)
                         {
                             Tmp7_sb.Append("SiteId = ");
                             Tmp7_sb.Append(value[2]);

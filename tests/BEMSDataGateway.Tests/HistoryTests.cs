@@ -23,17 +23,18 @@ namespace BEMSDataGateway.Tests
                     { "onoff", Workspace.Reading(4, 6, quarter: 1, now: 5) },
                     { "none", Workspace.Reading(5, 7, quarter: 9, now: 9) },
                 };
-                ws.Exec("INSERT INTO BemsMonitoringPointHistory15min VALUES(1,2,3,1,'" + DateTime.Now.ToString("yyyy-MM-dd HH:15:00.000") + "',99)");
+                ws.Exec("INSERT INTO BemsMonitoringPointHistory15min VALUES(1,2,3,1,'" + DateTime.Now.ToString("yyyy-MM-dd HH:15:00.000") + "',99);" +
+                        "INSERT INTO BemsMonitoringPointHistory15min VALUES(1,2,3,3,'" + DateTime.Now.ToString("yyyy-MM-dd HH:15:00.000") + "',38)");
                 var dml = new My_DB_DML();
 
                 dml.DB_Min_Delete(readings, 30);
                 dml.DB_Min_Insert(readings, 30);
                 dml.DB_Min_Insert_Now(readings, 30);
 
-                // The type 3 running total is stamped at the current slot; types 2 and 5 write 0
-                // now, type 6 writes 1 or 0, type 7 writes nothing.
+                // The type 3 running total is stamped at the current slot and keeps the slot that
+                // ended; types 2 and 5 write 0 now, type 6 writes 1 or 0, type 7 writes nothing.
                 Assert.Equal("1 15:00.000 12.5;1 30:00.000 3.0;2 15:00.000 0.0;2 30:00.000 0.0;" +
-                             "3 30:00.000 40.0;3 30:00.000 41.0;4 15:00.000 1.0;4 30:00.000 1.0", ws.Rows(Rows15min));
+                             "3 15:00.000 38.0;3 30:00.000 40.0;3 30:00.000 41.0;4 15:00.000 1.0;4 30:00.000 1.0", ws.Rows(Rows15min));
             }
         }
 
@@ -145,17 +146,18 @@ namespace BEMSDataGateway.Tests
         }
 
         [Fact]
-        public void Type_0_or_a_day_without_readings_ends_the_daily_pass()
+        public void Type_0_type_8_or_a_day_without_readings_skips_only_that_point()
         {
             using (var ws = new Workspace())
             {
-                SeedDay(ws, 6);
-                var onoff = Workspace.Reading(6, 6, quarter: 1);
+                SeedDay(ws, 6, 7);
 
-                new My_DB_DML().DB_Day_Update(new Dictionary<string, float[]> { { "zero", Workspace.Reading(1, 0) }, { "onoff", onoff } }, 30, "2026-12-14 10:00:00.000");
-                new My_DB_DML().DB_Day_Update(new Dictionary<string, float[]> { { "empty", Workspace.Reading(2, 1) }, { "onoff", onoff } }, 30, "2026-12-14 10:00:00.000");
+                new My_DB_DML().DB_Day_Update(new Dictionary<string, float[]> { { "zero", Workspace.Reading(1, 0) }, { "onoff", Workspace.Reading(6, 6, quarter: 1) } }, 30, "2026-12-14 10:00:00.000");
+                Assert.Equal("6 2026-12-14 00:00:00.000 1.0 4.0 1.0;7 2026-12-14 00:00:00.000 4.0 4.0 4.0", ws.Rows(RowsDaily));
 
-                Assert.Equal("6 2026-12-14 00:00:00.000 4.0 4.0 4.0", ws.Rows(RowsDaily));
+                // Type 8 has no daily value of its own but keeps the max and min.
+                new My_DB_DML().DB_Day_Update(new Dictionary<string, float[]> { { "empty", Workspace.Reading(2, 1) }, { "eight", Workspace.Reading(7, 8, quarter: 9) }, { "onoff", Workspace.Reading(6, 6, quarter: 9) } }, 30, "2026-12-14 10:00:00.000");
+                Assert.Equal("6 2026-12-14 00:00:00.000 9.0 9.0 1.0;7 2026-12-14 00:00:00.000 4.0 9.0 4.0", ws.Rows(RowsDaily));
             }
         }
     }
