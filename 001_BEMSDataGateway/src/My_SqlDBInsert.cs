@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using System.Data.SqlClient;
 
@@ -15,7 +16,10 @@ namespace BEMSDataGateway
 
         LogFileCreate LFC = new LogFileCreate();
         Readini Ri = new Readini();
-        Form1 SF = new Form1();
+        /// <summary>
+        /// The open window, so the status shows on it; a hidden one when no window is open.
+        /// </summary>
+        Form1 SF = Application.OpenForms.OfType<Form1>().FirstOrDefault() ?? new Form1();
 
         /* -----------------------------------------
          * Function Name : INsert
@@ -33,7 +37,7 @@ namespace BEMSDataGateway
                 conn = new SqlConnection(ConnectionString);
                 conn.Open();
                 string SQL_Query = @"INSERT INTO BemsMonitoringPointHistory15min(SiteId,FacilityTypeId,FacilityCode,PropertyId,CreatedDateTime,CurrentValue) 
-                                VALUES('1',@FacilityTypeId,@FacilityCode,@PropertyId,'2016-09-08 08:43:00.000',@CurrentValue)";
+                                VALUES('1',@FacilityTypeId,@FacilityCode,@PropertyId,@CreatedDateTime,@CurrentValue)";
 
                 SqlCommand cmd = new SqlCommand(SQL_Query, conn);
                 // A null parameter value makes the command fail as unsupplied, so null identifiers
@@ -41,6 +45,7 @@ namespace BEMSDataGateway
                 cmd.Parameters.AddWithValue("@FacilityTypeId", (object)FacilityTypeId ?? "");
                 cmd.Parameters.AddWithValue("@FacilityCode", (object)FacilityCode ?? "");
                 cmd.Parameters.AddWithValue("@PropertyId", (object)PropertyId ?? "");
+                cmd.Parameters.AddWithValue("@CreatedDateTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                 // Convert.ToString turns a null Value into an empty string.
                 cmd.Parameters.AddWithValue("@CurrentValue", Convert.ToString(Value));
                 cmd.ExecuteNonQuery();
@@ -50,10 +55,18 @@ namespace BEMSDataGateway
                 SF.DBAddressTxt.Text = "연결";
                 InsertOK = true;
             }
-            catch
+            catch (Exception ex)
             {
-                // Any failure, from reading settings to executing, ends here and yields false
-                // instead of propagating.
+                // Any failure, from reading settings to executing, ends here, is logged and yields
+                // false instead of propagating.
+                if (Form1.Enable_EnglishMode == true)
+                {
+                    LFC.Log("[My_SqlDBInsert.cs] INsert Error : " + ex);
+                }
+                else
+                {
+                    LFC.Log("[My_SqlDBInsert.cs] INsert 오류 : " + ex);
+                }
                 SF.DBAddressTxt.Text = "연결오류";
                 InsertOK = false;
             }

@@ -11,11 +11,15 @@ namespace BEMSDataGateway.Tests
         public void A_single_insert_is_true_with_the_database_and_false_without()
         {
             using (var ws = new Workspace())
+            using (var form = new Form1())
             {
+                form.Show();
                 Assert.True(new My_SqlDBInsert().INsert("2", "3", "4", 21.5));
-                Assert.Equal("1 2 3 4 2016-09-08 08:43:00.000 21.5",
-                             ws.Rows("SELECT SiteId||' '||FacilityTypeId||' '||FacilityCode||' '||PropertyId||' '||CreatedDateTime||' '||CurrentValue FROM BemsMonitoringPointHistory15min"));
+                // Stamped with the time of the insert; the open window shows the status.
+                Assert.Equal("1 2 3 4 " + DateTime.Now.ToString("yyyy-MM-dd") + " 21.5",
+                             ws.Rows("SELECT SiteId||' '||FacilityTypeId||' '||FacilityCode||' '||PropertyId||' '||substr(CreatedDateTime,1,10)||' '||CurrentValue FROM BemsMonitoringPointHistory15min"));
                 Assert.Contains("INSERT INTO BemsMonitoringPointHistory15min", ws.Log());
+                Assert.Equal("연결", form.DBAddressTxt.Text);
             }
             using (var ws = new Workspace(database: false))
             {
