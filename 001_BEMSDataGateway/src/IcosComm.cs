@@ -109,6 +109,9 @@ namespace BEMSDataGateway
             // Columns are read by position: 0 channel, 1 controller, 2 point, 3 data type, 4 tag
             // name. The column order of TB_POINT therefore matters.
             string query = "SELECT * FROM TB_POINT";
+            // Declared here so that the catch can close them.
+            OleDbConnection oleConn = null;
+            System.Data.SqlClient.SqlConnection dbConn = null;
 
             try
             {
@@ -120,7 +123,6 @@ namespace BEMSDataGateway
                 {
                     szConn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + dbPath;
                     DataSet dataSet = new DataSet();
-                    OleDbConnection oleConn = null;
 
                     oleConn = new OleDbConnection(szConn);
                     OleDbCommand oleCmd = new OleDbCommand(query, oleConn);
@@ -181,7 +183,7 @@ namespace BEMSDataGateway
                     // Each value is placed inside single quotes. dbPath is used as the server name
                     // here, not as a file path.
                     szConn = "Data Source = '" + dbPath + "'; Initial Catalog ='" + dbname + "';Persist Security Info=True; User ID = '" + dbid + "'; Password = '" + dbpassword + "'";
-                    System.Data.SqlClient.SqlConnection dbConn = new System.Data.SqlClient.SqlConnection();
+                    dbConn = new System.Data.SqlClient.SqlConnection();
                     System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand();
 
                     cmd.CommandText = query;
@@ -240,6 +242,8 @@ namespace BEMSDataGateway
             catch
             {
                 // Rows added before the exception remain in both dictionaries.
+                if (oleConn != null) oleConn.Dispose();
+                if (dbConn != null) dbConn.Dispose();
                 result = false;
             }
             return result;
@@ -270,7 +274,11 @@ namespace BEMSDataGateway
                 {
                     // A read of 0 bytes means the server closed the connection; closing
                     // the socket turns Connected false so that ManagerConnection reconnects.
-                    if (client.readStream.Read(szLenBuffer, 0, 4) == 0)
+                    // The length may arrive in pieces, like the body below.
+                    int nLen = 0;
+                    int n = 1;
+                    while (nLen < 4 && (n = client.readStream.Read(szLenBuffer, nLen, 4 - nLen)) > 0) nLen += n;
+                    if (n == 0)
                     {
                         client.clientSocket.Close();
                         break;
@@ -301,10 +309,17 @@ namespace BEMSDataGateway
                         nDataLength = BitConverter.ToInt32(szLenBuffer, 0);
                         // Lengths outside 1..8191 read no body, and the next pass reads the next
                         // four bytes as a length. For lengths 1 to 3 the count nDataLength - 4 is
-                        // negative, so Read throws and the outer catch logs it.
+                        // negative, so Array.Copy throws and the outer catch logs it.
                         if(nDataLength > 0 && nDataLength < 8192)
                         {
-                            client.readStream.Read(rBuffer, 0, nDataLength - 4);
+                            // A frame may arrive in several segments, so the body is read until
+                            // it is whole.
+                            for (int nRead = 0; nRead < nDataLength - 4; )
+                            {
+                                int n = client.readStream.Read(rBuffer, nRead, nDataLength - 4 - nRead);
+                                if (n == 0) throw new IOException("connection closed in a frame");
+                                nRead += n;
+                            }
                             // Rebuilds the full frame at offset 0 so Deserialize sees the header
                             // where it expects it.
                             Array.Copy(szLenBuffer, 0, szBuffer, 0, 4);       
@@ -473,7 +488,10 @@ namespace BEMSDataGateway
                                     NetworkStream szStream = new NetworkStream(szSocket);
 
                                     // Only fields of the stored ClientData change, not the
-                                    // dictionary, so the foreach enumerator stays valid.
+                                    // dictionary, so the foreach enumerator stays valid. The old
+                                    // stream and socket are closed before they are replaced.
+                                    Clients[id].readStream.Close();
+                                    Clients[id].clientSocket.Close();
                                     Clients[id].clientSocket = szSocket;
                                     Clients[id].readStream = szStream;
 
@@ -570,6 +588,7 @@ namespace BEMSDataGateway
                     }
                     else
                     {
+                        szSocket.Close();
                         return bResult;
                     }
                 }
@@ -609,7 +628,6 @@ namespace BEMSDataGateway
 
         public void reDisconnect(string icosId)
         {
-            iCosCommObj = new Object();
             if (string.IsNullOrEmpty(icosId) || !Clients.ContainsKey(icosId)) return;
             // Sends a logout before the socket is closed.
             IcosLogout(icosId);

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading;
 using Xunit;
 
 namespace BEMSDataGateway.Tests
@@ -198,7 +199,12 @@ namespace BEMSDataGateway.Tests
                 strange.nDataType = 7;
                 strange.Values.analog = 99;
 
-                foreach (byte[] packet in new[] { value.Serialize(), text.Serialize(), values.Serialize(), texts.Serialize(), strange.Serialize() })
+                // The value array arrives in two segments.
+                byte[] array = values.Serialize();
+                foreach (byte[] packet in new[] { value.Serialize(), text.Serialize(), array.Take(30).ToArray() })
+                    peer.Send(packet);
+                Thread.Sleep(300);
+                foreach (byte[] packet in new[] { array.Skip(30).ToArray(), texts.Serialize(), strange.Serialize() })
                     peer.Send(packet);
                 peer.SendLoginResponse(1);
                 Peer.Next(responses);
