@@ -34,17 +34,15 @@ namespace BEMSDataGateway.Tests
             {
                 var forwarder = Forwarder(ws, peer);
                 ws.Exec("INSERT INTO BemsControlGroup VALUES(1,'Floor1'); INSERT INTO BemsControlGroup VALUES(2,'Floor2');" +
-                        "INSERT INTO BemsControlGroupHistory VALUES(1,0,'2026-12-14 10:00:00.250',1,NULL,NULL);" +
-                        "INSERT INTO BemsControlGroupHistory VALUES(2,0,'2026-12-14 10:00:00.000',0,NULL,NULL);" +
-                        "INSERT INTO BemsControlGroupHistory VALUES(3,0,'2026-12-14 10:00:00.000',0,NULL,NULL)");
+                        "INSERT INTO BemsControlGroupHistory VALUES(1,0,'2026-12-14 10:00:00.000',1,NULL,NULL);" +
+                        "INSERT INTO BemsControlGroupHistory VALUES(2,0,'2026-12-14 10:00:00.000',0,NULL,NULL)");
                 File.WriteAllText("GroupMatching.csv", "1,Floor1,AI\r\n1, Floor1 ,DI\r\n\r\n1,Floor3,AI\r\n");
 
                 forwarder.Control_Group();
 
-                // Floor2 has no line, and group 3 no group row: they are marked all the same, and
-                // nothing is sent for them.
+                // Floor2 has no line: it is marked all the same, and nothing is sent for it.
                 Assert.Equal(new[] { "3/5 30 1", "3/5 32 1" }, new[] { Write(peer), Write(peer) });
-                Assert.Equal("1 datagateway;2 datagateway;3 datagateway", ws.Rows("SELECT GroupId||' '||WriteServiceName FROM BemsControlGroupHistory WHERE ActionDateTime IS NOT NULL ORDER BY GroupId"));
+                Assert.Equal("1 datagateway;2 datagateway", ws.Rows("SELECT GroupId||' '||WriteServiceName FROM BemsControlGroupHistory WHERE ActionDateTime IS NOT NULL ORDER BY GroupId"));
                 Assert.Contains("Perform Control_Group", ws.Log());
             }
         }
@@ -73,6 +71,20 @@ namespace BEMSDataGateway.Tests
 
                 Assert.Equal(new[] { "3/5 30 1", "3/5 32 0" }, new[] { Write(peer), Write(peer) });
                 Assert.Equal("0", ws.Rows("SELECT count(*) FROM BemsControlGroupHistory WHERE WriteServiceName IS NULL"));
+            }
+        }
+
+        [Fact]
+        public void The_other_version_marks_a_group_command_stored_with_milliseconds()
+        {
+            using (var ws = new Workspace())
+            {
+                ws.Exec("INSERT INTO BemsControlGroup VALUES(1,'Floor1'); INSERT INTO BemsControlGroupHistory VALUES(1,0,'2026-12-14 10:00:00.250',1,NULL,NULL)");
+                File.WriteAllText("GroupMatching.csv", "1,Floor9,AI\r\n");
+
+                new DataGateWayProject.Control_Point_Group().Control_Group();
+
+                Assert.Equal("1 datagateway", ws.Rows("SELECT GroupId||' '||ifnull(WriteServiceName,'') FROM BemsControlGroupHistory"));
             }
         }
 

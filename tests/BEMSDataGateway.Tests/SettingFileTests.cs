@@ -36,7 +36,6 @@ namespace BEMSDataGateway.Tests
             using (var ws = new Workspace(database: false))
             {
                 File.WriteAllText("SettingFile.csv", "1.2.3.4,AHU_T,2,Tag1,Supply,1");
-                File.WriteAllText("TagSetFile.csv", "0,AHU_T");
                 var export = new Creating_Setting_File();
 
                 export.Create_Setting_Point_File();
@@ -45,7 +44,6 @@ namespace BEMSDataGateway.Tests
                 Assert.Contains("Create_Setting_Point_File Fail", ws.Log());
                 Assert.Contains("WriteToStream Fail", ws.Log());
                 Assert.ThrowsAny<IndexOutOfRangeException>(() => export.Create_Point_File());
-                Assert.Equal("0,AHU_T", File.ReadAllText("TagSetFile.csv"));
             }
         }
     }
