@@ -260,8 +260,6 @@ namespace BEMSDataGateway
             // Holds the bytes after the length field. Frames must total at most 8191 bytes.
             byte[] rBuffer = new byte[8192];           // 최대 메시지 사이즈 8192 설정 하지만 초과시 메시지 에러
             byte[] szLenBuffer = new byte[4];           // get message length
-            byte[] szPackTypeBuffer = new byte[4];           // get pack type
-            byte[] szPackSubTypeBuffer = new byte[4];           // get pack type
             int nDataLength = 0;
             int nPackType = 0;
             int nPackSubType = 0;
@@ -325,13 +323,9 @@ namespace BEMSDataGateway
                             Array.Copy(szLenBuffer, 0, szBuffer, 0, 4);       
                             Array.Copy(rBuffer, 0, szBuffer, 4, nDataLength - 4);
 
-                            //읽어온 메시지 길이 거르기
-                            Array.Copy(szBuffer, 4, szPackTypeBuffer, 0, 4);
-                            Array.Copy(szBuffer, 8, szPackSubTypeBuffer, 0, 4);
-
                             // Type sits at offset 4 and subtype at offset 8.
-                            nPackType = BitConverter.ToInt32(szPackTypeBuffer, 0);
-                            nPackSubType = BitConverter.ToInt32(szPackSubTypeBuffer, 0);
+                            nPackType = BitConverter.ToInt32(szBuffer, 4);
+                            nPackSubType = BitConverter.ToInt32(szBuffer, 8);
                         }
                         else
                         {
@@ -339,7 +333,7 @@ namespace BEMSDataGateway
                         }
 
                         //패킷 타입에 맞게 데이터 파싱
-                        if (nPackType == 3)
+                        if (nPackType == (int)iCosPacketType.PACKET_MONITORING)
                         {
                             // The byte at offset 20 picks the layout: 0 to 5 is read as a value
                             // packet, 6 as a text packet, and anything else is ignored.
@@ -401,7 +395,7 @@ namespace BEMSDataGateway
                                 }
                             }
                         }
-                        else if (nPackType == 6)
+                        else if (nPackType == (int)iCosPacketType.PACKET_LOGIN)
                         {
                             if (nPackSubType == 2) // Login 응답
                             {
@@ -507,7 +501,7 @@ namespace BEMSDataGateway
 
                                     thread_managerconnection = new Thread(RecvThread);
                                     thread_managerconnection.IsBackground = true;
-                                    thread_managerconnection.Start((Object)aClient);
+                                    thread_managerconnection.Start(aClient);
 
                                     // IcosLogin looks up Clients[id], which now holds the new
                                     // socket.
@@ -582,7 +576,7 @@ namespace BEMSDataGateway
                         //  리시브 스레드 생성
                         thread_connect = new Thread(RecvThread);
                         thread_connect.IsBackground = true;
-                        thread_connect.Start((Object)aClient);
+                        thread_connect.Start(aClient);
 
                         bResult = true;
                     }
@@ -863,8 +857,8 @@ namespace BEMSDataGateway
         }
 
         /// <summary>
-        /// Packs known tags into subtype 26 packets of up to 50. remnat counts every name seen,
-        /// including unknown ones. A packet is flushed at 50 entries or once cnt or remnat reaches
+        /// Packs known tags into subtype 26 packets of up to 50. seen counts every name,
+        /// including unknown ones. A packet is flushed at 50 entries or once cnt or seen reaches
         /// nCnt. With 120 known names and nCnt 120, it sends 50, 50, then 20. If nCnt is 3 and
         /// there are 5 names, the third name flushes, and each later name goes in its own packet.
         /// </summary>
@@ -887,12 +881,12 @@ namespace BEMSDataGateway
 
                 string[] strTags = tags.Split(',');
                 int cnt = 0;
-                int remnat = 0;
+                int seen = 0;
                 foreach (string tag in strTags)
                 {
                     if (!AddressData.ContainsKey(tag))
                     {
-                        remnat += 1;
+                        seen += 1;
                         continue;
 
                     }
@@ -906,12 +900,12 @@ namespace BEMSDataGateway
                     sRegTag.Tags[cnt].nController = AddressData[tag].nController;
                     sRegTag.Tags[cnt].nDataType = AddressData[tag].nDataType;
                     sRegTag.Tags[cnt].nPoint = AddressData[tag].nPoint;
-                    remnat += 1;
+                    seen += 1;
                     cnt++;
 
                     if (!Clients[userid].RegTag.Contains(tag)) Clients[userid].RegTag.Add(tag);
 
-                    if (cnt >= 50 || cnt >= nCnt || remnat >= nCnt)
+                    if (cnt >= 50 || cnt >= nCnt || seen >= nCnt)
                     {
 
                         szStream.Write(sRegTag.Serialize(), 0, Marshal.SizeOf(sRegTag));
@@ -951,12 +945,12 @@ namespace BEMSDataGateway
 
                 string[] strTags = tags.Split(',');
                 int cnt = 0;
-                int remnat = 0;
+                int seen = 0;
                 foreach (string tag in strTags)
                 {
                     if (!AddressData.ContainsKey(tag))
                     {
-                        remnat += 1;
+                        seen += 1;
                         continue;
                     
                     }
@@ -969,13 +963,13 @@ namespace BEMSDataGateway
                     sRegTag.Tags[cnt].nController = AddressData[tag].nController;
                     sRegTag.Tags[cnt].nDataType = AddressData[tag].nDataType;
                     sRegTag.Tags[cnt].nPoint = AddressData[tag].nPoint;
-                    remnat += 1;
+                    seen += 1;
                     cnt++;
 
 					if (Clients[userid].RegTag.Contains(tag)) Clients[userid].RegTag.Remove(tag);
 
 
-                    if (cnt >= 50 || cnt >= nCnt || remnat >= nCnt)
+                    if (cnt >= 50 || cnt >= nCnt || seen >= nCnt)
                     {
 
                         szStream.Write(sRegTag.Serialize(), 0, Marshal.SizeOf(sRegTag));
