@@ -54,7 +54,6 @@ namespace BEMSDataGateway
             string[] Temp_bd = new string[4];
             string DB_Query_Connect = My_DB.ConnDBInfo();
             string query = "";
-            string Expression_Op = "";
             string[] Table_Check = new string[3];
             int Going = 0;
 
@@ -98,15 +97,11 @@ namespace BEMSDataGateway
                     // A token is replaced only where no digit follows, so Tag1 leaves Tag10 whole.
                     foreach (Match m in regex.Matches(temp[2]))
                     {
-                        string Tmp01;
-
-                        Tmp01 = Convert.ToString(m);
-
                         // 어떤 테이블에 넣는지 체크
                         if (Table_Type == "Raw" && Table_Check[0] == "T")
                         {
                             // m으로 되어있는거 바꿔치기
-                            temp[2] = Regex.Replace(temp[2], Tmp01 + @"(?!\d)", AllDic[MatchingDic[Tmp01]][13].ToString());
+                            temp[2] = Regex.Replace(temp[2], m.Value + @"(?!\d)", AllDic[MatchingDic[m.Value]][13].ToString());
                             Going++;
                         }
                         else if (Table_Type == "FiftMin" && Table_Check[1] == "T")
@@ -116,19 +111,19 @@ namespace BEMSDataGateway
                             int Exptable = (parsing.Select_MinTime_Data(NowMin));
 
                             // m으로 되어있는거 바꿔치기
-                            temp[2] = Regex.Replace(temp[2], Tmp01 + @"(?!\d)", AllDic[MatchingDic[Tmp01]][Exptable].ToString());
+                            temp[2] = Regex.Replace(temp[2], m.Value + @"(?!\d)", AllDic[MatchingDic[m.Value]][Exptable].ToString());
                             Going++;
                         }
                         else if (Table_Type == "Hour" && Table_Check[2] == "T" && NowMin == 0)
                         {
                             // Hourly rows are written only at minute 0, and they take slot 12 of
                             // the reading array. Daily rows take the same slot.
-                            temp[2] = Regex.Replace(temp[2], Tmp01 + @"(?!\d)", AllDic[MatchingDic[Tmp01]][12].ToString());
+                            temp[2] = Regex.Replace(temp[2], m.Value + @"(?!\d)", AllDic[MatchingDic[m.Value]][12].ToString());
                             Going++;
                         }
                         else if (Table_Type == "Daily" && Table_Check[3] == "T")
                         {
-                            temp[2] = Regex.Replace(temp[2], Tmp01 + @"(?!\d)", AllDic[MatchingDic[Tmp01]][12].ToString());
+                            temp[2] = Regex.Replace(temp[2], m.Value + @"(?!\d)", AllDic[MatchingDic[m.Value]][12].ToString());
                             Going++;
                         }
                     }
@@ -137,10 +132,8 @@ namespace BEMSDataGateway
                     // 만약에 식계산을 하고 넣을 곳이 있다면
                     if (Going > 0)
                     {
-                        Expression_Op = temp[2];
-
                         // 식 계산
-                        Expression_obj = SC.Eval(Expression_Op);
+                        Expression_obj = SC.Eval(temp[2]);
 
                         // 결과값
                         string Result = Convert.ToString(System.Math.Round(Convert.ToDouble(Expression_obj), 4, MidpointRounding.AwayFromZero));
@@ -256,37 +249,21 @@ namespace BEMSDataGateway
         /// <param name="Hour"></param>
         public void DB_Day_Update(string SiteId, string FacilityTypeId, string FacilityCode, string PropertyId, string Value, int NowMin, String Hour)
         {
-            string DB_Connect = "";
             string Now = "";
-            string Daily = "";
-            string Now_2 = "";
 
             My_DB_DML My_DB = new My_DB_DML();
             String DB_Query_Connect = My_DB.ConnDBInfo();
-
-            float[] Parsing_Tmp = new float[2];
-
-            ReturnValue RV;
 
             // At minute 0 of hour 00, the run closes the day just ended. Its row key is therefore
             // the previous day's 00:00:00.000 and not the new day's.
             if (NowMin == 0 && Convert.ToDateTime(Hour).ToString("HH") == "00")
             {
                 Now = Convert.ToDateTime(Hour).AddDays(-1).ToString("yyyy-MM-dd 00:00:00.000");
-                Daily = Convert.ToDateTime(Hour).AddDays(-1).ToString("yyyy-MM-dd 00:00:00.000");
-                Now_2 = Convert.ToDateTime(Hour).AddDays(-1).ToString("yyyy-MM-dd 00:00:00.000");
             }
             else
             {
                 Now = Convert.ToDateTime(Hour).ToString("yyyy-MM-dd 00:00:00.000");
-                Daily = Convert.ToDateTime(Hour).ToString("yyyy-MM-dd 00:00:00.000");
-                Now_2 = Convert.ToDateTime(Hour).ToString("yyyy-MM-dd 00:00:00.000");
             }
-
-
-            RV = new ReturnValue();
-
-            DB_Connect = My_DB.ConnDBInfo();
 
             using (SqlConnection conn = new SqlConnection(DB_Query_Connect))
             {
@@ -446,9 +423,9 @@ namespace BEMSDataGateway
                 Tmp8_sb.Append(" AND PropertyId = ");
                 Tmp8_sb.Append("@PropertyId");
                 Tmp8_sb.Append(" AND CreatedDateTime = '");
-                // Daily and Now_2 carry the same key, already shifted back a day at midnight. The
-                // update therefore targets the row that was inserted or counted for that key.
-                Tmp8_sb.Append(Daily);
+                // Now is the key, already shifted back a day at midnight. The update therefore
+                // targets the row that was inserted or counted for that key.
+                Tmp8_sb.Append(Now);
                 Tmp8_sb.Append("'");
                 SQL += Tmp8_sb.ToString();
                 Tmp8_sb.Clear();
@@ -477,7 +454,7 @@ namespace BEMSDataGateway
                 Tmp9_sb.Append(" AND PropertyId = ");
                 Tmp9_sb.Append("@PropertyId");
                 Tmp9_sb.Append(" AND CreatedDateTime = '");
-                Tmp9_sb.Append(Now_2);
+                Tmp9_sb.Append(Now);
                 Tmp9_sb.Append("'");
                 SQL += Tmp9_sb.ToString();
 
@@ -502,7 +479,7 @@ namespace BEMSDataGateway
                 Tmp10_sb.Append(" AND PropertyId = ");
                 Tmp10_sb.Append("@PropertyId");
                 Tmp10_sb.Append(" AND CreatedDateTime = '");
-                Tmp10_sb.Append(Now_2);
+                Tmp10_sb.Append(Now);
                 Tmp10_sb.Append("'");
                 SQL += Tmp10_sb.ToString();
 

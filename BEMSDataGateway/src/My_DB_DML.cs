@@ -62,8 +62,6 @@ namespace BEMSDataGateway
         /// </summary>
         public void DB_Min_Delete(IDictionary<string, float[]> MyDic, int NowMin)
         {
-            LogFileCreate lc = new LogFileCreate();
-
             int Min = 0;
             string NowMinute = "";
             // At minute 0 the previous slot lies in the previous hour: at 14:00 the target is
@@ -81,7 +79,6 @@ namespace BEMSDataGateway
             }
 
             string query = "";
-            string[] arrFacTypeId = new string[8];
             string strConn = ConnDBInfo();
 
             using (SqlConnection sqlConn = new SqlConnection(strConn))
@@ -90,7 +87,6 @@ namespace BEMSDataGateway
 
                 foreach (KeyValuePair<string, float[]> item in MyDic)
                 {
-                    string key = item.Key;
                     float[] value = item.Value;
 
                     // Each matching 15-minute row at the previous slot time is deleted for this
@@ -156,7 +152,6 @@ namespace BEMSDataGateway
 
             string query = "";
             string NowInsertMinute = DateTime.Now.ToString("yyyy-MM-dd HH:" + NowMin + ":00.000");
-            string[] arrFacTypeId = new string[8];
             float setDBdata = 0;
             string strConn = ConnDBInfo();
             try
@@ -167,7 +162,6 @@ namespace BEMSDataGateway
                 {
                     foreach (KeyValuePair<string, float[]> item in MyDic)
                     {
-                        string key = item.Key;
                         float[] value = item.Value;
 
                         if (value[7] != 7)
@@ -275,13 +269,10 @@ namespace BEMSDataGateway
         /// </summary>
         public void DB_Min_Insert_Now(IDictionary<string, float[]> MyDic, int NowMin)
         {
-            LogFileCreate lc = new LogFileCreate();
-            
             string query = "";
             // Unlike DB_Min_Insert, the row is stamped with the current slot time, not the
             // previous one.
             string NowML = DateTime.Now.ToString("yyyy-MM-dd HH:" + NowMin + ":00.000");
-            string[] arrFacTypeId = new string[8];
             string strConn = ConnDBInfo();
             float setDBdata = 0;
 
@@ -291,7 +282,6 @@ namespace BEMSDataGateway
 
                 foreach (KeyValuePair<string, float[]> item in MyDic)
                 {
-                    string key = item.Key;
                     float[] value = item.Value;
 
                     if (value[7] != 7)
@@ -348,7 +338,6 @@ namespace BEMSDataGateway
         public void DB_Hour_Update(IDictionary<string, float[]> MyDic, int NowMin, string Hour)
         {
             string query = "";
-            string dateHour = "";
             string strConn = ConnDBInfo();
             string NowHour = "";
             string QueryOutDBdate = "";
@@ -364,18 +353,12 @@ namespace BEMSDataGateway
                 NowHour = Hour;
             }
 
-            My_DB_DML md = new My_DB_DML();
-            ReturnValue rv = new ReturnValue();
-
-            dateHour = md.ConnDBInfo();
-
             using (SqlConnection sqlConn = new SqlConnection(strConn))
             {
                 #region
 
                 foreach (KeyValuePair<string, float[]> item in MyDic)
                 {
-                    string key = item.Key;
                     float[] value = item.Value;
 
                     if (value[7] != 7)
@@ -388,7 +371,7 @@ namespace BEMSDataGateway
                         // value[12] see the clamped value.
                         if (value[7] == 2)
                         {
-                            if (Convert.ToSingle(value[12]) < 0)
+                            if (value[12] < 0)
                             {
                                 value[12] = 0;
                             }
@@ -450,13 +433,8 @@ namespace BEMSDataGateway
         /// </summary>
         public void DB_Day_Update(IDictionary<string, float[]> MyDic, int NowMin, string Hour)
         {
-            string query = "";
             string strConn = ConnDBInfo();
             string NowDay = "";
-            string NowHour = "";
-            string asd = "";
-
-            float[] arrAvgDC = new float[2];
 
             // At minute 0 of hour 00 the daily figures are closed out for the previous day: Hour
             // "2024-05-02 00:00" gives NowDay "2024-05-01 00:00:00.000". At any other slot the
@@ -474,21 +452,11 @@ namespace BEMSDataGateway
                 {
                     lc.Log("[DBinsert.cs] 00시00분 일때의 DailyDate = " + NowDay + Environment.NewLine);
                 }
-
-                NowHour = Convert.ToDateTime(Hour).AddDays(-1).ToString("yyyy-MM-dd 00:00:00.000");
-                asd = Convert.ToDateTime(Hour).AddDays(-1).ToString("yyyy-MM-dd 00:00:00.000");
             }
             else
             {
                 NowDay = Convert.ToDateTime(Hour).ToString("yyyy-MM-dd 00:00:00.000");
-                NowHour = Convert.ToDateTime(Hour).ToString("yyyy-MM-dd 00:00:00.000");
-                asd = Convert.ToDateTime(Hour).ToString("yyyy-MM-dd 00:00:00.000");
             }
-
-            My_DB_DML md = new My_DB_DML();
-            ReturnValue rv = new ReturnValue();
-
-            query = md.ConnDBInfo();
 
             using (SqlConnection sqlConn = new SqlConnection(strConn))
             {
@@ -508,7 +476,6 @@ namespace BEMSDataGateway
                     float OneDaySum2 = 0;
                     float OneDayOnTime = 0;
 
-                    string key = item.Key;
                     float[] value = item.Value;
 
                     if (value[7] != 3)
@@ -801,7 +768,7 @@ namespace BEMSDataGateway
                         Tmp8_sb.Append(" AND PropertyId = ");
                         Tmp8_sb.Append(value[5]);
                         Tmp8_sb.Append(" AND CreatedDateTime = '");
-                        Tmp8_sb.Append(NowHour);
+                        Tmp8_sb.Append(NowDay);
                         Tmp8_sb.Append("'");
 
                         UP_query = UP_query + Tmp8_sb.ToString();
@@ -828,7 +795,7 @@ namespace BEMSDataGateway
                         Tmp9_sb.Append(" AND PropertyId = ");
                         Tmp9_sb.Append(value[5]);
                         Tmp9_sb.Append(" AND CreatedDateTime = '");
-                        Tmp9_sb.Append(asd);
+                        Tmp9_sb.Append(NowDay);
                         Tmp9_sb.Append("'");
 
                         UP_query = UP_query + Tmp9_sb.ToString();
@@ -858,7 +825,6 @@ namespace BEMSDataGateway
             string query = "";
 
             string NowInsertMinute = DateTime.Now.ToString("yyyy-MM-dd HH:" + NowMin + ":00.000");
-            string[] arrFacTypeId = new string[8];
             float setDBdata = 0;
             string strConn = ConnDBInfo();
             
@@ -866,7 +832,6 @@ namespace BEMSDataGateway
             {
                 foreach (KeyValuePair<string, float[]> item in MyDic)
                 {
-                    string key = item.Key;
                     float[] value = item.Value;
 
                     sqlConn.Open();
