@@ -33,8 +33,8 @@ namespace BEMSDataGateway
         /// starts empty.
         /// </summary>
         private StringBuilder sb = new StringBuilder();
-        private DataTable dataTable = new DataTable();
-        private DataTable dataTable2 = new DataTable();
+        private DataTable groupTable = new DataTable();
+        private DataTable pointTable = new DataTable();
         private string[] temp;
 
         public void setIcosSocket(IcosComm socket)
@@ -69,14 +69,14 @@ namespace BEMSDataGateway
                     SqlDataAdapter DA = new SqlDataAdapter(cmd);
                     // Fill runs the query; the ExecuteNonQuery below runs the same SELECT a second
                     // time.
-                    DA.Fill(dataTable);
+                    DA.Fill(groupTable);
                     cmd.ExecuteNonQuery();
                     cmd.Dispose();
                     DBConn.Close();
 
                     // Each row reopens GroupMatching.csv from the start, so a group listed on
                     // several lines is sent once per line.
-                    foreach (DataRow dr in dataTable.Rows)
+                    foreach (DataRow dr in groupTable.Rows)
                     {
 
                         GroupCSV = new StreamReader("GroupMatching.csv", Encoding.GetEncoding("euc-kr"));
@@ -145,7 +145,7 @@ namespace BEMSDataGateway
             {
                 // Cleared even when the pass failed, so rows from this pass are not sent again on
                 // the next call, since the table is a field.
-                dataTable.Clear();
+                groupTable.Clear();
                 if (GroupCSV != null) GroupCSV.Dispose();
             }
         }
@@ -162,9 +162,9 @@ namespace BEMSDataGateway
                 string strDB1 = "";
                 string GetDBInfo = MDD.ConnDBInfo();
                 string filepath = Environment.CurrentDirectory + "\\ControlFile.csv";
-                FileInfo File = new FileInfo(filepath); //file exists check
+                FileInfo controlFile = new FileInfo(filepath); //file exists check
 
-                if (File.Exists)
+                if (controlFile.Exists)
                 {
 
                     ExistCSV = new StreamReader("ControlFile.csv", Encoding.GetEncoding("euc-kr"));
@@ -181,12 +181,12 @@ namespace BEMSDataGateway
                         SqlCommand cmd = new SqlCommand(strDB, DBConn);
                         SqlDataAdapter DA = new SqlDataAdapter(cmd);
 
-                        DA.Fill(dataTable2);
+                        DA.Fill(pointTable);
 
                         cmd.ExecuteNonQuery();
                         cmd.Dispose();
                         DBConn.Close();
-                        foreach (DataRow dr in dataTable2.Rows)
+                        foreach (DataRow dr in pointTable.Rows)
                         {
                             //Mapping Key!
                             sb.Append(dr["SiteId"]);
@@ -280,7 +280,7 @@ namespace BEMSDataGateway
             {
                 // Cleared even when the pass failed, or the next call would send these rows again
                 // and its first key would start with this one.
-                dataTable2.Clear();
+                pointTable.Clear();
                 sb.Clear();
                 if (ExistCSV != null) ExistCSV.Dispose();
             }

@@ -28,8 +28,8 @@ namespace DataGateWayProject
         /// Cleared before each Fill, so a second call on one instance does not add the earlier rows
         /// again.
         /// </summary>
-        DataTable dataTable = new DataTable();
-        DataTable dataTable2 = new DataTable();
+        DataTable groupTable = new DataTable();
+        DataTable pointTable = new DataTable();
 
         #region [DLLImport]
         /// <summary>
@@ -44,7 +44,7 @@ namespace DataGateWayProject
         //BemsControlGroupHistory Control Start Method
         public void Control_Group()
         {
-            string sqlInsertGroup = "";
+            string sqlSelectGroup = "";
             string sqlUpdateGroup = "";
 
             string connectionString = MDD.ConnDBInfo();
@@ -54,20 +54,20 @@ namespace DataGateWayProject
                 // The right outer join keeps history rows whose GroupId has no group, leaving
                 // GroupName null; Convert.ToString gives an empty string, which matches only a CSV
                 // line whose second field is blank.
-                sqlInsertGroup = "SELECT G.GroupName, H.GroupId, H.ExtendID, H.ScheduleDateTime, H.ControlValue, H.WriteServiceName, H.ActionDateTime " +
+                sqlSelectGroup = "SELECT G.GroupName, H.GroupId, H.ExtendID, H.ScheduleDateTime, H.ControlValue, H.WriteServiceName, H.ActionDateTime " +
                                  "FROM BemsControlGroup G " +
                                  "RIGHT OUTER JOIN BemsControlGroupHistory H ON G.GroupId = H.GroupId " +
                                  "WHERE WriteServiceName IS NULL";
 
-                SqlCommand command = new SqlCommand(sqlInsertGroup, conn);
+                SqlCommand command = new SqlCommand(sqlSelectGroup, conn);
                 SqlDataAdapter dataAdapter = new SqlDataAdapter(command);
-                dataTable.Clear();
-                dataAdapter.Fill(dataTable);
+                groupTable.Clear();
+                dataAdapter.Fill(groupTable);
                 // Runs the SELECT a second time; the rows used below come from Fill alone.
                 command.ExecuteNonQuery();
                 conn.Close();
 
-                foreach (DataRow read in dataTable.Rows)
+                foreach (DataRow row in groupTable.Rows)
                 {
                     // The mapping file is opened again for every pending row, and one group name
                     // may match several lines, sending the same value to each of their tags.
@@ -81,10 +81,10 @@ namespace DataGateWayProject
                             temp[0] = temp[0].Trim(); //Site
                             temp[1] = temp[1].Trim(); //BemsData
                             temp[2] = temp[2].Trim(); //Icos Tag Name
-                            if (temp[1] == Convert.ToString(read["GroupName"]))
+                            if (temp[1] == Convert.ToString(row["GroupName"]))
                             {
-                                SetTagValue(temp[2], (float)(Convert.ToDouble(read["ControlValue"])));
-                                LFC.Log(temp[1] + (float)(Convert.ToDouble(read["ControlValue"])) + "값을 iCos로 송신하였습니다" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                                SetTagValue(temp[2], (float)(Convert.ToDouble(row["ControlValue"])));
+                                LFC.Log(temp[1] + (float)(Convert.ToDouble(row["ControlValue"])) + "값을 iCos로 송신하였습니다" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                             }
                         }
                         reader.Close();
@@ -95,9 +95,9 @@ namespace DataGateWayProject
                     sqlUpdateGroup = "UPDATE BemsControlGroupHistory SET WriteServiceName = 'datagateway', ActionDateTime = @ActionDateTime WHERE GroupId = @GroupId AND ScheduleDateTime = @ScheduleDateTime";
                     SqlCommand command2 = new SqlCommand(sqlUpdateGroup, conn);
                     command2.Parameters.AddWithValue("@ActionDateTime", System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                    command2.Parameters.AddWithValue("@GroupId", read["GroupId"]);
+                    command2.Parameters.AddWithValue("@GroupId", row["GroupId"]);
                     // Milliseconds are kept (.fff) so the parameter equals the stored time.
-                    command2.Parameters.AddWithValue("@ScheduleDateTime", Convert.ToDateTime(read["ScheduleDateTime"]).ToString("yyyy-MM-dd HH:mm:ss.fff"));
+                    command2.Parameters.AddWithValue("@ScheduleDateTime", Convert.ToDateTime(row["ScheduleDateTime"]).ToString("yyyy-MM-dd HH:mm:ss.fff"));
                     command2.ExecuteNonQuery();
                     conn.Close();
                 }
@@ -111,7 +111,7 @@ namespace DataGateWayProject
         //BemsControlPointHistory Control Start Method
         public void Control_Point()
         {
-            string sqlInsert = "";
+            string sqlSelect = "";
             string sqlUpdate = "";
             string connectionString = MDD.ConnDBInfo();
             // Opened once and rewound for each row; the using block closes it even when a row
@@ -120,26 +120,26 @@ namespace DataGateWayProject
             using (SqlConnection conn = new SqlConnection(connectionString))
             {
                 conn.Open();
-                sqlInsert = "SELECT SiteId, FacilityTypeId, FacilityCode, PropertyId, CreateDateTime, ControlValue FROM BemsControlPointHistory WHERE WriteServiceName IS NULL";
-                SqlCommand command = new SqlCommand(sqlInsert, conn);
+                sqlSelect = "SELECT SiteId, FacilityTypeId, FacilityCode, PropertyId, CreateDateTime, ControlValue FROM BemsControlPointHistory WHERE WriteServiceName IS NULL";
+                SqlCommand command = new SqlCommand(sqlSelect, conn);
                 SqlDataAdapter dataAdapter = new SqlDataAdapter(command);
                 // Cleared before each Fill, with the key builder, so rows and key text left by an
                 // earlier call are not used again.
-                dataTable2.Clear();
+                pointTable.Clear();
                 sb.Clear();
-                dataAdapter.Fill(dataTable2);
+                dataAdapter.Fill(pointTable);
                 command.ExecuteNonQuery();
                 conn.Close();
 
-                foreach (DataRow read in dataTable2.Rows)
+                foreach (DataRow row in pointTable.Rows)
                 {
-                    sb.Append(read["SiteId"]);
+                    sb.Append(row["SiteId"]);
                     sb.Append(".");
-                    sb.Append(read["FacilityTypeId"]);
+                    sb.Append(row["FacilityTypeId"]);
                     sb.Append(".");
-                    sb.Append(read["FacilityCode"]);
+                    sb.Append(row["FacilityCode"]);
                     sb.Append(".");
-                    sb.Append(read["PropertyId"]);
+                    sb.Append(row["PropertyId"]);
                     // Seeking alone leaves the reader's buffer in place; DiscardBufferedData is
                     // needed so reading restarts at the top of the file.
                     reader.BaseStream.Seek(0, SeekOrigin.Begin);
@@ -154,20 +154,20 @@ namespace DataGateWayProject
 
                         if (sb.ToString() == temp[0])
                         {
-                            SetTagValue(temp[1], (float)(Convert.ToDouble(read["ControlValue"])));
+                            SetTagValue(temp[1], (float)(Convert.ToDouble(row["ControlValue"])));
                             // Here, unlike groups, the row is updated only when a tag matched, so
                             // unmatched points stay pending and are read again next time.
                             conn.Open();
                             sqlUpdate = "UPDATE BemsControlPointHistory SET WriteServiceName = 'datagateway', ActionDateTime = @ActionDateTime WHERE FacilityTypeId = @FacilityTypeId AND FacilityCode = @FacilityCode AND SiteId = @SiteId AND PropertyId = @PropertyId AND CreateDateTime = @CreateDateTime";
                             SqlCommand command2 = new SqlCommand(sqlUpdate, conn);
                             command2.Parameters.AddWithValue("@ActionDateTime", System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-                            command2.Parameters.AddWithValue("@FacilityTypeId", read["FacilityTypeId"]);
-                            command2.Parameters.AddWithValue("@FacilityCode", read["FacilityCode"]);
-                            command2.Parameters.AddWithValue("@SiteId", read["SiteId"]);
-                            command2.Parameters.AddWithValue("@PropertyId", read["PropertyId"]);
+                            command2.Parameters.AddWithValue("@FacilityTypeId", row["FacilityTypeId"]);
+                            command2.Parameters.AddWithValue("@FacilityCode", row["FacilityCode"]);
+                            command2.Parameters.AddWithValue("@SiteId", row["SiteId"]);
+                            command2.Parameters.AddWithValue("@PropertyId", row["PropertyId"]);
                             // Uses "fff" so the match keeps real milliseconds; the string is
                             // converted back on the server side.
-                            command2.Parameters.AddWithValue("@CreateDateTime", Convert.ToDateTime(read["CreateDateTime"]).ToString("yyyy-MM-dd HH:mm:ss.fff"));
+                            command2.Parameters.AddWithValue("@CreateDateTime", Convert.ToDateTime(row["CreateDateTime"]).ToString("yyyy-MM-dd HH:mm:ss.fff"));
                             command2.ExecuteNonQuery();
                             conn.Close();
                         }
