@@ -51,11 +51,11 @@ namespace BEMSDataGateway
             Parsing parsing = new Parsing();
             My_DB_DML My_DB = new My_DB_DML();
 
-            string[] Temp_bd = new string[4];
+            string[] KeyParts = new string[4];
             string DB_Query_Connect = My_DB.ConnDBInfo();
             string query = "";
             string[] Table_Check = new string[3];
-            int Going = 0;
+            int Replaced = 0;
 
             stopWatch.Reset();
             stopWatch.Start();
@@ -73,11 +73,11 @@ namespace BEMSDataGateway
                 // temp[3] must hold four dot-separated parts in the order
                 // SiteId.FacilityTypeId.FacilityCode.PropertyId. With fewer parts the indexing
                 // below throws and the rest of the file is not processed.
-                Temp_bd = temp[3].Split('.');
-                string SiteId = Temp_bd[0];
-                string FacilityTypeId = Temp_bd[1];
-                string FacilityCode = Temp_bd[2];
-                string PropertyId = Temp_bd[3];
+                KeyParts = temp[3].Split('.');
+                string SiteId = KeyParts[0];
+                string FacilityTypeId = KeyParts[1];
+                string FacilityCode = KeyParts[2];
+                string PropertyId = KeyParts[3];
 
                 // 어떤 Table 에 넣어야 하는지 체크
                 Table_Check = temp[1].Split('.');
@@ -91,8 +91,8 @@ namespace BEMSDataGateway
                     SC.Language = "VBScript";
 
                     // \d{1,5} 이면 숫자가 1~5 자리
-                    string AdRegEx_Method_01 = @"Tag\d{1,5}";
-                    Regex regex = new Regex(AdRegEx_Method_01);
+                    string TagPattern = @"Tag\d{1,5}";
+                    Regex regex = new Regex(TagPattern);
 
                     // A token is replaced only where no digit follows, so Tag1 leaves Tag10 whole.
                     foreach (Match m in regex.Matches(temp[2]))
@@ -102,35 +102,35 @@ namespace BEMSDataGateway
                         {
                             // m으로 되어있는거 바꿔치기
                             temp[2] = Regex.Replace(temp[2], m.Value + @"(?!\d)", AllDic[MatchingDic[m.Value]][13].ToString());
-                            Going++;
+                            Replaced++;
                         }
                         else if (Table_Type == "FiftMin" && Table_Check[1] == "T")
                         {
                             // The slot is chosen from NowMin by Parsing. The returned index must
                             // fall inside the float array stored in AllDic.
-                            int Exptable = (parsing.Select_MinTime_Data(NowMin));
+                            int Slot = parsing.Select_MinTime_Data(NowMin);
 
                             // m으로 되어있는거 바꿔치기
-                            temp[2] = Regex.Replace(temp[2], m.Value + @"(?!\d)", AllDic[MatchingDic[m.Value]][Exptable].ToString());
-                            Going++;
+                            temp[2] = Regex.Replace(temp[2], m.Value + @"(?!\d)", AllDic[MatchingDic[m.Value]][Slot].ToString());
+                            Replaced++;
                         }
                         else if (Table_Type == "Hour" && Table_Check[2] == "T" && NowMin == 0)
                         {
                             // Hourly rows are written only at minute 0, and they take slot 12 of
                             // the reading array. Daily rows take the same slot.
                             temp[2] = Regex.Replace(temp[2], m.Value + @"(?!\d)", AllDic[MatchingDic[m.Value]][12].ToString());
-                            Going++;
+                            Replaced++;
                         }
                         else if (Table_Type == "Daily" && Table_Check[3] == "T")
                         {
                             temp[2] = Regex.Replace(temp[2], m.Value + @"(?!\d)", AllDic[MatchingDic[m.Value]][12].ToString());
-                            Going++;
+                            Replaced++;
                         }
                     }
 
 
                     // 만약에 식계산을 하고 넣을 곳이 있다면
-                    if (Going > 0)
+                    if (Replaced > 0)
                     {
                         // 식 계산
                         Expression_obj = SC.Eval(temp[2]);
@@ -205,9 +205,9 @@ namespace BEMSDataGateway
                             }
                         }
                     }
-                    // Going is reset for every line, so one row's substitutions never enable the
+                    // Replaced is reset for every line, so one row's substitutions never enable the
                     // next row.
-                    Going = 0;
+                    Replaced = 0;
                 }
             }
             streamReader.Close();
@@ -267,8 +267,7 @@ namespace BEMSDataGateway
 
             using (SqlConnection conn = new SqlConnection(DB_Query_Connect))
             {
-                Object Max = 0;
-                Object Min = 0;
+                Object Count = 0;
                 Object S_Max = 0;
                 Object S_Min = 0;
                 string SQL = "";
@@ -276,7 +275,7 @@ namespace BEMSDataGateway
                 int Chk = 0;
                 double Max_Tmp = 0;
                 double Min_Tmp = 0;
-                double S_Max_Tmp = 0;
+                double Sum_Tmp = 0;
                 conn.Open();
 
                 // Search Max - From BemsMonitoringPointHistory15min
@@ -355,7 +354,7 @@ namespace BEMSDataGateway
 
                 if (S_Max.GetType() != typeof(System.DBNull))
                 {
-                    S_Max_Tmp = Convert.ToDouble(S_Max);
+                    Sum_Tmp = Convert.ToDouble(S_Max);
                 }
 
 
@@ -376,12 +375,12 @@ namespace BEMSDataGateway
                 SQL = "";
                 // count(*) never returns DBNull. Chk is 0 exactly when no daily row exists yet for
                 // MinHour.
-                Max = cmdTmp.ExecuteScalar();
+                Count = cmdTmp.ExecuteScalar();
                 cmdTmp.Dispose();
 
-                if (Max.GetType() != typeof(System.DBNull))
+                if (Count.GetType() != typeof(System.DBNull))
                 {
-                    Chk = Convert.ToInt32(Max);
+                    Chk = Convert.ToInt32(Count);
                 }
 
 
@@ -469,7 +468,7 @@ namespace BEMSDataGateway
                 Tmp10_sb.Append(" UPDATE ");
                 Tmp10_sb.Append("BemsMonitoringPointHistoryDaily");
                 Tmp10_sb.Append(" SET DailyValue = ");
-                Tmp10_sb.Append(S_Max_Tmp);
+                Tmp10_sb.Append(Sum_Tmp);
                 Tmp10_sb.Append("WHERE SiteId = ");
                 Tmp10_sb.Append("@SiteId");
                 Tmp10_sb.Append(" AND FacilityTypeId = ");
