@@ -22,11 +22,11 @@ namespace BEMSDataGateway
         Form1 SF = Application.OpenForms.OfType<Form1>().FirstOrDefault() ?? new Form1();
 
         /* -----------------------------------------
-         * Function Name : INsert
+         * Function Name : Insert
          * Description   : Insert
          * ----------------------------------------
          */
-        public bool INsert(string FacilityTypeId, string FacilityCode, string PropertyId, object Value)
+        public bool Insert(string FacilityTypeId, string FacilityCode, string PropertyId, object Value)
         {
             try
             {
@@ -42,9 +42,9 @@ namespace BEMSDataGateway
                 SqlCommand cmd = new SqlCommand(SQL_Query, conn);
                 // A null parameter value makes the command fail as unsupplied, so null identifiers
                 // are stored as empty strings.
-                cmd.Parameters.AddWithValue("@FacilityTypeId", (object)FacilityTypeId ?? "");
-                cmd.Parameters.AddWithValue("@FacilityCode", (object)FacilityCode ?? "");
-                cmd.Parameters.AddWithValue("@PropertyId", (object)PropertyId ?? "");
+                cmd.Parameters.AddWithValue("@FacilityTypeId", FacilityTypeId ?? "");
+                cmd.Parameters.AddWithValue("@FacilityCode", FacilityCode ?? "");
+                cmd.Parameters.AddWithValue("@PropertyId", PropertyId ?? "");
                 cmd.Parameters.AddWithValue("@CreatedDateTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                 // Convert.ToString turns a null Value into an empty string.
                 cmd.Parameters.AddWithValue("@CurrentValue", Convert.ToString(Value));
@@ -61,11 +61,11 @@ namespace BEMSDataGateway
                 // false instead of propagating.
                 if (Form1.Enable_EnglishMode == true)
                 {
-                    LFC.Log("[My_SqlDBInsert.cs] INsert Error : " + ex);
+                    LFC.Log("[My_SqlDBInsert.cs] Insert Error : " + ex);
                 }
                 else
                 {
-                    LFC.Log("[My_SqlDBInsert.cs] INsert 오류 : " + ex);
+                    LFC.Log("[My_SqlDBInsert.cs] Insert 오류 : " + ex);
                 }
                 SF.DBAddressTxt.Text = "연결오류";
                 InsertOK = false;

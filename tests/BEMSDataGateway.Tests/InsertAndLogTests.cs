@@ -14,7 +14,7 @@ namespace BEMSDataGateway.Tests
             using (var form = new Form1())
             {
                 form.Show();
-                Assert.True(new My_SqlDBInsert().INsert("2", "3", "4", 21.5));
+                Assert.True(new My_SqlDBInsert().Insert("2", "3", "4", 21.5));
                 // Stamped with the time of the insert; the open window shows the status.
                 Assert.Equal("1 2 3 4 " + DateTime.Now.ToString("yyyy-MM-dd") + " 21.5",
                              ws.Rows("SELECT SiteId||' '||FacilityTypeId||' '||FacilityCode||' '||PropertyId||' '||substr(CreatedDateTime,1,10)||' '||CurrentValue FROM BemsMonitoringPointHistory15min"));
@@ -23,7 +23,7 @@ namespace BEMSDataGateway.Tests
             }
             using (var ws = new Workspace(database: false))
             {
-                Assert.False(new My_SqlDBInsert().INsert("2", "3", "4", 21.5));
+                Assert.False(new My_SqlDBInsert().Insert("2", "3", "4", 21.5));
             }
         }
 
