@@ -135,7 +135,7 @@ namespace BEMSDataGateway
         public const string Daily = "BemsMonitoringPointHistoryDaily";
     }
 
-    delegate void TestDelegate(string msg);
+    delegate void MessageDelegate(string msg);
     delegate void TestDelegate2();
     #endregion Structure
 }

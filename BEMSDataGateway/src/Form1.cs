@@ -186,7 +186,7 @@ namespace BEMSDataGateway
             }
 
             LFC.Log(msg);
-            BeginInvoke(new TestDelegate(ShowMessage), msg);
+            BeginInvoke(new MessageDelegate(ShowMessage), msg);
         }
 
         private void ShowMessage(string msg)
