@@ -14,7 +14,6 @@ namespace BEMSDataGateway
     {
 
         private string Dir = "";
-        string _strFile = "\\SettingFile";
         private Form1 F1 = new Form1();
         LogFileCreate LFC = new LogFileCreate();
 
@@ -26,7 +25,6 @@ namespace BEMSDataGateway
         {
             Dir = System.Environment.CurrentDirectory;
             DirectoryInfo di = new DirectoryInfo(Dir);
-            FileInfo fi = new FileInfo(Dir + _strFile);
 
             if (di.Exists)
             {
@@ -233,7 +231,6 @@ namespace BEMSDataGateway
         {
             Dir = System.Environment.CurrentDirectory;
             DirectoryInfo di = new DirectoryInfo(Dir);
-            FileInfo fi = new FileInfo(Dir + _strFile);
 
             if (di.Exists)
             {

@@ -11,7 +11,6 @@ namespace DataGateWayProject
     {
         #region [변수] 
         string Dir = "";
-        string _strFile = "\\SettingFile";
         Form1 F1 = new Form1();
         LogFileCreate LFC = new LogFileCreate();
         #endregion
@@ -24,7 +23,6 @@ namespace DataGateWayProject
         {
             Dir = Environment.CurrentDirectory;
             DirectoryInfo dir = new DirectoryInfo(Dir);
-            FileInfo file = new FileInfo(Dir + _strFile);
             if (dir.Exists == true)
             {
                 My_DB_DML MDD = new My_DB_DML();
@@ -173,7 +171,6 @@ namespace DataGateWayProject
         {
             Dir = Environment.CurrentDirectory;
             DirectoryInfo dir = new DirectoryInfo(Dir);
-            FileInfo file = new FileInfo(Dir + _strFile);
             if (dir.Exists == true)
             {
                 My_DB_DML MDD = new My_DB_DML();
